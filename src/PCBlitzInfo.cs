@@ -1039,7 +1039,7 @@ class PCBlitzInfo
         sb.Append(CardWithPre("&#x1F4F6;", "Netzwerk", "", netInfo));
 
         // ── USB ────────────────────────────────────────────────────────────
-        sb.Append(CardWithPre("&#x1F50C;", "USB-Ger&auml;te", "", usbInfo));
+        sb.Append(CardWithPre("&#x1F50C;", "USB-Geräte", "", usbInfo));
 
         sb.Append("</div>\n");
         // The footer uses MachineName from the environment, while the header card shows the WMI
