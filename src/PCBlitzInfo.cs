@@ -964,8 +964,8 @@ class PCBlitzInfo
         ));
 
         // ── BETRIEBSSYSTEM ─────────────────────────────────────────────────
-        string sb2 = secureBoot == "Ein" ? Pill("Ein","green") : Pill(H(secureBoot),"yellow");
-        string sb3 = biosMode == "UEFI"  ? Pill("UEFI","green") : Pill(H(biosMode),"yellow");
+        string secureBootPill = secureBoot == "Ein" ? Pill("Ein","green") : Pill(H(secureBoot),"yellow");
+        string biosModePill   = biosMode == "UEFI"  ? Pill("UEFI","green") : Pill(H(biosMode),"yellow");
         sb.Append(Card("&#x1F4BB;", "Betriebssystem",
             Row("Name",          H(osName)) +
             Row("Version",       H(osVersion) + " &nbsp;<span style='color:var(--muted)'>Build</span> " + H(osBuild)) +
@@ -973,8 +973,8 @@ class PCBlitzInfo
             Row("Hersteller",    H(osMfr)) +
             Row("Installiert am",H(installDate)) +
             Row("Letzter Start", H(lastBoot)) +
-            Row("Sicherer Start",sb2) +
-            Row("BIOS-Modus",    sb3)
+            Row("Sicherer Start",secureBootPill) +
+            Row("BIOS-Modus",    biosModePill)
         ));
 
         // ── SYSTEM ─────────────────────────────────────────────────────────
