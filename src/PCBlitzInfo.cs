@@ -150,11 +150,11 @@ class PCBlitzInfo
 
             // ── HTML + TXT exportieren ─────────────────────────────────────
 
-            string appPath = System.IO.Path.GetDirectoryName(
-                    System.Reflection.Assembly.GetExecutingAssembly().Location);
+            string appPath = Path.GetDirectoryName(
+                    Assembly.GetExecutingAssembly().Location);
             // The file name contains the user name, so each user gets a separate report and a
             // rerun overwrites the previous one.
-            string htmlPath = System.IO.Path.Combine(appPath,
+            string htmlPath = Path.Combine(appPath,
                     "Hardwareinfo-" + Environment.UserName + ".html");
 
             // The report is built from the same strings the console shows, so one collection pass
@@ -177,9 +177,9 @@ class PCBlitzInfo
             // the outer catch then prints only the message, and the HTML report is not opened.
             File.WriteAllText(htmlPath, html, Encoding.UTF8);
 
-            string txtPath = System.IO.Path.Combine(appPath,
+            string txtPath = Path.Combine(appPath,
                     "Hardwareinfo-" + Environment.UserName + ".txt");
-            System.Text.StringBuilder txt = new System.Text.StringBuilder();
+            var txt = new StringBuilder();
             txt.AppendLine("PC-BLITZINFO - Systembericht");
             txt.AppendLine("Erfasst am     : " + DateTime.Now.ToString("dd.MM.yyyy HH:mm:ss"));
             txt.AppendLine("Benutzer       : " + Environment.UserName);
@@ -388,7 +388,7 @@ class PCBlitzInfo
     {
         try
         {
-            object val = Microsoft.Win32.Registry.GetValue(
+            object val = Registry.GetValue(
                 "HKEY_LOCAL_MACHINE\\SYSTEM\\CurrentControlSet\\Control\\SecureBoot\\State",
                 "UEFISecureBootEnabled", null);
             // Mode is inferred only from whether the UEFISecureBootEnabled value exists, not from
@@ -402,7 +402,7 @@ class PCBlitzInfo
     {
         try
         {
-            object val = Microsoft.Win32.Registry.GetValue(
+            object val = Registry.GetValue(
                 "HKEY_LOCAL_MACHINE\\SYSTEM\\CurrentControlSet\\Control\\SecureBoot\\State",
                 "UEFISecureBootEnabled", null);
             if (val == null) return "Nicht unterstuetzt / Legacy";
